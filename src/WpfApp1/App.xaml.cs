@@ -1,0 +1,14 @@
+using System.Windows;
+using WpfApp1;
+
+namespace WpfApp1
+{
+    /// <summary>
+    /// Interaction logic for App.xaml
+    /// </summary>
+    public partial class App : Application
+    {
+
+    }
+
+}
