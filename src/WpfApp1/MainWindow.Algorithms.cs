@@ -29,6 +29,9 @@ namespace WpfApp1
             // The lowercase copy gives each letter the same index in both cases, so case is kept
             // and other characters pass through.
             string lowerAlphabet = upperAlphabet.ToLower();
+            // Reducing first, as ModInverse does, keeps index*key below 33², so large keys cannot
+            // overflow the product.
+            key = key % upperAlphabet.Length;
             StringBuilder encryptedText = new StringBuilder();
 
             foreach (char letter in input)

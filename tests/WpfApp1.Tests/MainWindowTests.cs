@@ -26,6 +26,15 @@ namespace WpfApp1
             Assert.Throws<Exception>(() => ModInverse(3, 33));
         }
 
+        [Fact]
+        public void Decimation_large_key_encrypts_as_its_remainder_and_decrypts_back()
+        {
+            string alphabet = "АБВГДЕЁЖЗИЙКЛМНОПРСТУФХЦЧШЩЪЫЬЭЮЯ";
+            string encrypted = EncryptText(alphabet, 100000001);
+            Assert.Equal(EncryptText(alphabet, 2), encrypted);
+            Assert.Equal(alphabet, DecryptText(encrypted, 100000001));
+        }
+
         #endregion
 
         #region Шифр Виженера с самогенерирующимся ключом
