@@ -217,12 +217,13 @@ namespace WpfApp1
             key = FilterKey(key);
 
             string encryptedText = textBoxContentBoxVeg.Text;
-            string generatedKey = GenerateVigenereKey(encryptedText, key);
+            string decryptedText = DecryptText_Vigenere(encryptedText, key);
+            // The key stream is the primer followed by the recovered plaintext, as in encryption.
+            string generatedKey = GenerateVigenereKey(decryptedText, key);
 
             ActionLogVeg.Items.Add($"Сгенерированный ключ: {generatedKey}");
             ActionLogVeg.Items.Add($"Текст до расшифрования: {encryptedText}");
 
-            string decryptedText = DecryptText_Vigenere(encryptedText, key);
             textBoxContentBoxVeg.Text = decryptedText;
 
             ActionLogVeg.Items.Add($"Текст после расшифрования: {decryptedText}");
