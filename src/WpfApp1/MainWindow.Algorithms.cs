@@ -73,14 +73,14 @@ namespace WpfApp1
                 if (upperAlphabet.Contains(letter))
                 {
                     int index = upperAlphabet.IndexOf(letter);
-                    int encryptedIndex = (index * modInverseKey) % upperAlphabet.Length;
-                    decryptedText.Append(upperAlphabet[encryptedIndex]);
+                    int decryptedIndex = (index * modInverseKey) % upperAlphabet.Length;
+                    decryptedText.Append(upperAlphabet[decryptedIndex]);
                 }
                 else if (lowerAlphabet.Contains(letter))
                 {
                     int index = lowerAlphabet.IndexOf(letter);
-                    int encryptedIndex = (index * modInverseKey) % upperAlphabet.Length;
-                    decryptedText.Append(lowerAlphabet[encryptedIndex]);
+                    int decryptedIndex = (index * modInverseKey) % upperAlphabet.Length;
+                    decryptedText.Append(lowerAlphabet[decryptedIndex]);
                 }
                 else
                 {
