@@ -95,7 +95,7 @@ namespace WpfApp1
             {
                 // Called here for validation only. Keys such as 3 or 11 have no inverse mod 33, so
                 // they throw and land in the catch below.
-                int modInverse = ModInverse(key, 33);
+                ModInverse(key, 33);
 
                 textBoxKeyDec.Text = key.ToString();
                 string encryptedText = textBoxContentBoxDec.Text;
